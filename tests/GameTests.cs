@@ -140,7 +140,7 @@ public class GameTests
         // meter drains.
         bool enemyBroken = false;
         List<float> drops = new List<float>();
-        while (Play.Ball.Flame.activeInHierarchy)
+        for (int frame = 0; frame < 500 && Play.Ball.Flame.activeInHierarchy; frame++)
         {
             string under = Play.Under();
             int score = Ball.CurrentScore;
@@ -156,6 +156,7 @@ public class GameTests
             drops.Add(fill - Play.Meter.fillAmount);
         }
         Engine.Touch(false);
+        Assert.False(Play.Ball.Flame.activeInHierarchy);
         Assert.True(enemyBroken);
         Assert.False(Play.Ball.Reward.activeInHierarchy);
         Assert.Equal(Color.white, Play.Meter.color);
@@ -165,7 +166,7 @@ public class GameTests
         // A part-full meter drains at half the rate once released.
         Assert.True(Play.Smash(() => Play.Meter.fillAmount >= 0.2f));
         drops.Clear();
-        while (Play.Ball.Reward.activeInHierarchy)
+        for (int frame = 0; frame < 500 && Play.Ball.Reward.activeInHierarchy; frame++)
         {
             float fill = Play.Meter.fillAmount;
             Engine.RunFrame();
