@@ -40,7 +40,6 @@ static class Play
     public static Image Meter => Scenes.Game.Reward.transform.GetChild(0).GetComponent<Image>();
     public static Transform Tower => ((Tourno)UnityEngine.Object.FindObjectOfType(typeof(Tourno))).transform;
     public static int ActiveRings => GameObject.FindGameObjectsWithTag("ParentKnops").Length;
-    public static bool Shown(GameObject screen) => screen.activeInHierarchy;
 
     public static string Under() => Under(0);
 
