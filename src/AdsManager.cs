@@ -106,12 +106,12 @@ public class AdsManager : MonoBehaviour
         RequestRewardedVideo();
     }
     /// <summary>
-    /// The ad unit id passed here is the empty string.
+    /// Like the banner and the interstitial, the video loads from its own ad unit id.
     /// </summary>
     private void RequestRewardedVideo()
     {
         // Create empty ad request.
-        string adUnitId = string.Empty;
+        string adUnitId = "YOUR_REWARDED_VIDEO_AD_UNIT_ID";
         AdRequest request = new AdRequest.Builder().Build();
         // Load the rewarded video ad with the request.
         this.rewardBasedVideo.LoadAd(request, adUnitId);
@@ -204,11 +204,15 @@ public class AdsManager : MonoBehaviour
     }
     #endregion
     /// <summary>
-    /// Each call builds a new InterstitialAd and adds handlers to it; the object it replaces is not
-    /// destroyed.
+    /// Each call builds a new InterstitialAd and adds handlers to it; the object it replaces is
+    /// destroyed first, so old ads and their handlers do not pile up.
     /// </summary>
     void RequestInterstitial()
     {
+        if (this.interstitial != null)
+        {
+            this.interstitial.Destroy();
+        }
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
         // Create an empty ad request.

@@ -151,6 +151,6 @@ public class Tourno : MonoBehaviour
     private void FixedUpdate()
     {
         // Speed is in degrees per second around Y.
-        transform.Rotate(new Vector3(0, Speed * Time.smoothDeltaTime, 0));
+        transform.Rotate(new Vector3(0, Speed * Time.fixedDeltaTime, 0));
     }
 }

@@ -320,6 +320,7 @@ public class GameTests
     {
         Play.Launch(1);
         AdsManager ads = AdsManager.instance;
+        Assert.True(ads.rewardBasedVideo.IsLoaded());
         Play.Do("click MainGame.Restart");
         Play.Frames(2);
         Assert.Same(ads, AdsManager.instance);

@@ -55,8 +55,8 @@ namespace UnityEngine
             CallAll("FixedUpdate");
             foreach (Rigidbody body in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Rigidbody>().Where(b => !b.isKinematic))
             {
-                body.velocity += Physics.gravity * Time.smoothDeltaTime;
-                body.transform.position += body.velocity * Time.smoothDeltaTime;
+                body.velocity += Physics.gravity * Time.fixedDeltaTime;
+                body.transform.position += body.velocity * Time.fixedDeltaTime;
             }
             Down = touch && !touched;
             Up = !touch && touched;
@@ -129,7 +129,7 @@ namespace UnityEngine
     {
         public static float time => (float)(Engine.Frame * 0.02);
         public static float fixedTime => time;
-        public static float smoothDeltaTime => 0.02f;
+        public static float fixedDeltaTime => 0.02f;
     }
 
     public static class Input

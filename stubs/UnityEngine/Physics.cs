@@ -74,7 +74,7 @@ namespace UnityEngine
         {
             Vector3 away = transform.position - explosionPosition;
             float length = (float)System.Math.Sqrt(away.x * away.x + away.y * away.y + away.z * away.z);
-            velocity += away * (length > 0 ? explosionForce * Time.smoothDeltaTime / length : 0);
+            velocity += away * (length > 0 ? explosionForce * Time.fixedDeltaTime / length : 0);
         }
     }
 }

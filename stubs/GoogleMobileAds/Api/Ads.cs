@@ -88,6 +88,14 @@ namespace GoogleMobileAds.Api
             loaded = false;
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Releases the ad: it shows nothing more and raises no more events.</summary>
+        public void Destroy()
+        {
+            loaded = false;
+            OnAdLoaded = OnAdClosed = null;
+            OnAdFailedToLoad = null;
+        }
     }
 
     public class RewardBasedVideoAd
@@ -98,10 +106,18 @@ namespace GoogleMobileAds.Api
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
 
+        /// <summary>Without an ad unit id there is nothing to fill, so the load fails.</summary>
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            loaded = adUnitId != "";
+            if (loaded)
+            {
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            }
+            else
+            {
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No ad unit id" });
+            }
         }
 
         public bool IsLoaded() => loaded;
