@@ -41,9 +41,6 @@ public class AdsManager : MonoBehaviour
     }
     public void RequestBanner()
     {
-        AdSize adSize = new AdSize(320, 50);
-
-        // The banner uses AdSize.SmartBanner and the fixed 320x50 size built above is never used.
         this.bannerView = new BannerView("YOUR_BANNER_AD_UNIT_ID", AdSize.SmartBanner, AdPosition.Bottom);
 
         // Called when an ad request has successfully loaded.

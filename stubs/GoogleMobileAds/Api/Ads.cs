@@ -14,11 +14,7 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize SmartBanner = new AdSize(0, 0);
-
-        public AdSize(int width, int height)
-        {
-        }
+        public static readonly AdSize SmartBanner = new AdSize();
     }
 
     public enum AdPosition
