@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public class Ball : MonoBehaviour
 {
     [Header("GameObject")]
-    GameObject CC;
+    GameObject Platform;
     public GameObject Explosion, Flame, ExplosionBall, Reward, Flash, Effect;
     public GameObject[] Splatter,Knops;
 
@@ -227,7 +227,7 @@ public class Ball : MonoBehaviour
 
                                 // Takes the parent of the hit collider as the whole platform ring.
                                 // Its children are the pieces sent flying below.
-                                CC = Hit.collider.gameObject.transform.parent.gameObject;
+                                Platform = Hit.collider.gameObject.transform.parent.gameObject;
 
                                 // Each break adds 1/100 of the progress bar.
                                 Progress.fillAmount += 1.0f / NumberKnops;
@@ -259,20 +259,20 @@ public class Ball : MonoBehaviour
                                 // forces apply. It is halved in scale and given an upward impulse
                                 // and spin. Its collider is removed so the ball falls through, and
                                 // the piece is destroyed after 0.5 s.
-                                for (var i = 0; i < CC.transform.childCount; i++)
+                                for (var i = 0; i < Platform.transform.childCount; i++)
                                 {
-                                    CC.transform.GetChild(i).GetComponent<MeshCollider>().convex = true;
+                                    Platform.transform.GetChild(i).GetComponent<MeshCollider>().convex = true;
 
-                                    CC.transform.GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
+                                    Platform.transform.GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
 
-                                    CC.transform.GetChild(i).GetComponent<Rigidbody>().AddForce(Vector3.up * 8, ForceMode.Impulse);
-                                    CC.transform.GetChild(i).GetComponent<Transform>().localScale = new Vector3(CC.transform.GetChild(i).GetComponent<Transform>().localScale.x / 2, CC.transform.GetChild(i).GetComponent<Transform>().localScale.y / 2, CC.transform.GetChild(i).GetComponent<Transform>().localScale.z / 2);
-                                    CC.transform.GetChild(i).GetComponent<Rigidbody>().AddExplosionForce(500, CC.transform.position, 0);
-                                    CC.transform.GetChild(i).GetComponent<Rigidbody>().angularVelocity = new Vector3(Random.Range(-10, 10), Random.Range(-10, 10), 0);
+                                    Platform.transform.GetChild(i).GetComponent<Rigidbody>().AddForce(Vector3.up * 8, ForceMode.Impulse);
+                                    Platform.transform.GetChild(i).GetComponent<Transform>().localScale = new Vector3(Platform.transform.GetChild(i).GetComponent<Transform>().localScale.x / 2, Platform.transform.GetChild(i).GetComponent<Transform>().localScale.y / 2, Platform.transform.GetChild(i).GetComponent<Transform>().localScale.z / 2);
+                                    Platform.transform.GetChild(i).GetComponent<Rigidbody>().AddExplosionForce(500, Platform.transform.position, 0);
+                                    Platform.transform.GetChild(i).GetComponent<Rigidbody>().angularVelocity = new Vector3(Random.Range(-10, 10), Random.Range(-10, 10), 0);
 
-                                    Destroy(CC.transform.GetChild(i).GetComponent<MeshCollider>());
+                                    Destroy(Platform.transform.GetChild(i).GetComponent<MeshCollider>());
 
-                                    Destroy(CC.transform.GetChild(i).gameObject, 0.5f);
+                                    Destroy(Platform.transform.GetChild(i).gameObject, 0.5f);
                                 }
                             }
                             else if (Hit.collider.CompareTag("Enemy") && !Flame.activeInHierarchy)
