@@ -172,7 +172,7 @@ public class Ball : MonoBehaviour
                         GameObject Explod = Instantiate(Explosion, transform.position, Quaternion.identity);
                         var ExplodMain = Explod.GetComponent<ParticleSystem>().main;
                         ExplodMain.startColor = GetComponent<MeshRenderer>().material.color;
-                        Destroy(Explod.gameObject, 1.0f);
+                        Destroy(Explod, 1.0f);
                         StartCoroutine(EnabledEffect());
 
                         if (Score.color == Color.red)
@@ -266,7 +266,7 @@ public class Ball : MonoBehaviour
                                     Platform.transform.GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
 
                                     Platform.transform.GetChild(i).GetComponent<Rigidbody>().AddForce(Vector3.up * 8, ForceMode.Impulse);
-                                    Platform.transform.GetChild(i).GetComponent<Transform>().localScale = new Vector3(Platform.transform.GetChild(i).GetComponent<Transform>().localScale.x / 2, Platform.transform.GetChild(i).GetComponent<Transform>().localScale.y / 2, Platform.transform.GetChild(i).GetComponent<Transform>().localScale.z / 2);
+                                    Platform.transform.GetChild(i).localScale = new Vector3(Platform.transform.GetChild(i).localScale.x / 2, Platform.transform.GetChild(i).localScale.y / 2, Platform.transform.GetChild(i).localScale.z / 2);
                                     Platform.transform.GetChild(i).GetComponent<Rigidbody>().AddExplosionForce(500, Platform.transform.position, 0);
                                     Platform.transform.GetChild(i).GetComponent<Rigidbody>().angularVelocity = new Vector3(Random.Range(-10, 10), Random.Range(-10, 10), 0);
 
@@ -316,9 +316,9 @@ public class Ball : MonoBehaviour
                             SplatMain.startColor = GetComponent<MeshRenderer>().material.color;
                             ExplodMain.startColor = SplatMain.startColor;
 
-                            Destroy(Splat.gameObject, 5.0f);
+                            Destroy(Splat, 5.0f);
 
-                            Destroy(Explod.gameObject, 1.0f);
+                            Destroy(Explod, 1.0f);
                         }
                     }
                 }
