@@ -305,10 +305,10 @@ public class Ball : MonoBehaviour
                             GameObject Splat = Instantiate(Splatter[Random.Range(0, Splatter.Length)], new Vector3(transform.position.x, Hit.collider.transform.position.y + 0.25f, transform.position.z), Quaternion.Euler(-90, 0, 0));
 
                             GameObject Explod = Instantiate(Explosion, transform.position, Quaternion.identity);
-                            Splat.GetComponent<Transform>().parent = Hit.collider.transform;
+                            Splat.transform.parent = Hit.collider.transform;
                             // Set after parenting so the splat does not take on the platform's
                             // scale.
-                            Splat.GetComponent<Transform>().localScale = Vector3.one;
+                            Splat.transform.localScale = Vector3.one;
 
                             var SplatMain = Splat.GetComponent<ParticleSystem>().main;
                             var ExplodMain = Explod.GetComponent<ParticleSystem>().main;

@@ -97,8 +97,8 @@ public class Tourno : MonoBehaviour
             GameObject Instan = Instantiate(Knops[RangeKnops], transform.position, Quaternion.identity);
 
             // Ring j sits at y = -1 - 0.5j and is turned 3j degrees.
-            Instan.GetComponent<Transform>().position = new Vector3(0, PositionY - 0.5f, 0);
-            Instan.GetComponent<Transform>().rotation = Quaternion.Euler(0, RotationY + 3, 0);
+            Instan.transform.position = new Vector3(0, PositionY - 0.5f, 0);
+            Instan.transform.rotation = Quaternion.Euler(0, RotationY + 3, 0);
             Instan.transform.parent = transform;
 
             PositionY -= 0.5f;
